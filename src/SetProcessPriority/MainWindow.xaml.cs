@@ -16,8 +16,7 @@ namespace SetProcessPriority
             InitializeComponent();
 
             dispatcherTimer.Tick += dispatcherTimer_Tick;
-            // Five minutes: a DispatcherTimer raises its first Tick only after one full Interval,
-            // so nothing is checked until five minutes after Start is pressed.
+            // Five minutes between checks; Start runs the first check at once.
             dispatcherTimer.Interval = new TimeSpan(0,5,0);
             btTrigger.Content = "Start";
         }
@@ -30,6 +29,7 @@ namespace SetProcessPriority
             {
                 btTrigger.Content = "Stop";
                 dispatcherTimer.Start();
+                dispatcherTimer_Tick(sender, e);
             }
             else
             {
