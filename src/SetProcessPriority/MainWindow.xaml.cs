@@ -44,6 +44,7 @@ namespace SetProcessPriority
             // but "notepad.exe" does not.
             Process[] processes = Process.GetProcessesByName(txtProcess.Text.ToString());
             
+            txtLogging.Text = "";
             bool flgFindProcess = false;
             foreach (Process process in processes)
             {
@@ -55,9 +56,8 @@ namespace SetProcessPriority
                     flgFindProcess = true;
 
                     process.Refresh();
-                    // Assigned with "=", not "+=", so each matching process replaces the log and
-                    // only the last one processed stays visible.
-                    txtLogging.Text = DateTime.Now + "\n" + "Current Priority: " + process.PriorityClass.ToString() + "\n";
+                    // Appended, so the log holds the entry of every matching process.
+                    txtLogging.Text += DateTime.Now + "\n" + "Current Priority: " + process.PriorityClass.ToString() + "\n";
                     bool flgChange = false;
                     // The indices follow the order of the ComboBoxItems in MainWindow.xaml (0
                     // RealTime, 1 High, 2 Normal); reordering the items changes what each choice
