@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Diagnostics;
 using System.Windows;
 using System.Windows.Controls;
@@ -48,55 +49,69 @@ namespace SetProcessPriority
             bool flgFindProcess = false;
             foreach (Process process in processes)
             {
+                try
+                {
                 
-                // A process can exit between enumeration and this check; exited ones are skipped
-                // and do not count as found.
-                if (process.HasExited == false)
+                    // A process can exit between enumeration and this check; exited ones are skipped
+                    // and do not count as found.
+                    if (process.HasExited == false)
+                    {
+                        flgFindProcess = true;
+
+                        process.Refresh();
+                        // Appended, so the log holds the entry of every matching process.
+                        txtLogging.Text += DateTime.Now + "\n" + "Current Priority: " + process.PriorityClass.ToString() + "\n";
+                        bool flgChange = false;
+                        // The indices follow the order of the ComboBoxItems in MainWindow.xaml (0
+                        // RealTime, 1 High, 2 Normal); reordering the items changes what each choice
+                        // sets.
+                        switch (cbPriority.SelectedIndex)
+                        {
+                            case 0:
+                                if (process.PriorityClass != ProcessPriorityClass.RealTime)
+                                {
+                                    process.PriorityClass = ProcessPriorityClass.RealTime;
+                                    process.PriorityBoostEnabled = true;
+                                    flgChange = true;
+                                }
+                                break;
+                            case 1:
+                                if (process.PriorityClass != ProcessPriorityClass.High)
+                                {
+                                    process.PriorityClass = ProcessPriorityClass.High;
+                                    process.PriorityBoostEnabled = true;
+                                    flgChange = true;
+                                }
+                                break;
+                            case 2:
+                                if (process.PriorityClass != ProcessPriorityClass.Normal)
+                                {
+                                    process.PriorityClass = ProcessPriorityClass.Normal;
+                                    process.PriorityBoostEnabled = true;
+                                    flgChange = true;
+                                }
+                                break;
+                        }
+                        if (flgChange)
+                        {
+                            txtLogging.Text += "Change Priority to: " + process.PriorityClass.ToString() + "\n";
+                        }
+                        else
+                        {
+                            txtLogging.Text += "Do not change Priority\n";
+                        }
+                    }
+                }
+                // Access is denied for an elevated or another user's process, and a process that exits
+                // mid-check cannot be read; both are logged and the other processes still checked.
+                catch (Exception ex) when (ex is Win32Exception || ex is InvalidOperationException)
                 {
                     flgFindProcess = true;
-
-                    process.Refresh();
-                    // Appended, so the log holds the entry of every matching process.
-                    txtLogging.Text += DateTime.Now + "\n" + "Current Priority: " + process.PriorityClass.ToString() + "\n";
-                    bool flgChange = false;
-                    // The indices follow the order of the ComboBoxItems in MainWindow.xaml (0
-                    // RealTime, 1 High, 2 Normal); reordering the items changes what each choice
-                    // sets.
-                    switch (cbPriority.SelectedIndex)
-                    {
-                        case 0:
-                            if (process.PriorityClass != ProcessPriorityClass.RealTime)
-                            {
-                                process.PriorityClass = ProcessPriorityClass.RealTime;
-                                process.PriorityBoostEnabled = true;
-                                flgChange = true;
-                            }
-                            break;
-                        case 1:
-                            if (process.PriorityClass != ProcessPriorityClass.High)
-                            {
-                                process.PriorityClass = ProcessPriorityClass.High;
-                                process.PriorityBoostEnabled = true;
-                                flgChange = true;
-                            }
-                            break;
-                        case 2:
-                            if (process.PriorityClass != ProcessPriorityClass.Normal)
-                            {
-                                process.PriorityClass = ProcessPriorityClass.Normal;
-                                process.PriorityBoostEnabled = true;
-                                flgChange = true;
-                            }
-                            break;
-                    }
-                    if (flgChange)
-                    {
-                        txtLogging.Text += "Change Priority to: " + process.PriorityClass.ToString() + "\n";
-                    }
-                    else
-                    {
-                        txtLogging.Text += "Do not change Priority\n";
-                    }
+                    txtLogging.Text += DateTime.Now + "\n" + "Could not read or set Priority: " + ex.Message + "\n";
+                }
+                finally
+                {
+                    process.Dispose();
                 }
             }
             // Overwrites the log when no live process matched, including when the name box is
