@@ -51,7 +51,6 @@ namespace SetProcessPriority
             {
                 try
                 {
-                
                     // A process can exit between enumeration and this check; exited ones are skipped
                     // and do not count as found.
                     if (process.HasExited == false)
