@@ -43,7 +43,7 @@ namespace SetProcessPriority
         {
             // GetProcessesByName takes the name without the ".exe" extension, so "notepad" matches
             // but "notepad.exe" does not.
-            Process[] processes = Process.GetProcessesByName(txtProcess.Text.ToString());
+            Process[] processes = Process.GetProcessesByName(txtProcess.Text);
             
             txtLogging.Text = "";
             bool flgFindProcess = false;
